@@ -18,7 +18,7 @@ public class ChestSlotController : MonoBehaviour, IDropHandler {
 
 	public void UpdateSlot(Item chestItem){
 		item = chestItem;
-		if (item.itemType != Item.ItemType.IfFree && item.itemValue > 0) {
+		if (item.itemType != Item.ItemType.None && item.itemValue > 0) {
 			itemIcon.enabled = true;
 			itemIcon.sprite = item.itemIcon;
 			PlayerPrefs.SetInt ("Ch_" + currChest.GetComponent<BuildingController> ().id + "S_" + slotNumber + "id_", item.itemId);
@@ -40,7 +40,7 @@ public class ChestSlotController : MonoBehaviour, IDropHandler {
 
 	public void OnDrop(PointerEventData eventData){
 		if (inv.draggingItem) {
-			if (item.itemType != Item.ItemType.IfFree) {
+			if (item.itemType != Item.ItemType.None) {
 				inv.Items [inv.slot_FromID] = item;
 				currChest.items [slotNumber] = inv.dragItem;
 				inv.CloseDraggerItem ();
@@ -61,7 +61,7 @@ public class ChestSlotController : MonoBehaviour, IDropHandler {
 	}
 
 	public void OnGetItem(){
-		if (item.itemType != Item.ItemType.IfFree) {
+		if (item.itemType != Item.ItemType.None) {
 			inv.AddItem (item.itemId, item.itemValue);
 			item = new Item ();
 			UpdateSlot (item);

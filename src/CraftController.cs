@@ -43,10 +43,44 @@ public partial class CraftController : MonoBehaviour {
 	}
 
 	public void MakingRope(){
-		if (inventory.grassCount >= 0) {
+		if (inventory.grassCount >= 2) {
 			inventory.DropItem (11, 2);
-			inventory.grassCount += 2;
+			inventory.grassCount -= 2;
 			MakingButt (14);
+		}
+	}
+
+	private void Making(int id){
+		woodNeed = database.items [id].wood;
+		ropeNeed = database.items [id].rope;
+		metallNeed = database.items [id].metall;
+		woodIds.Clear ();
+		ropeIds.Clear ();
+		metallIds.Clear ();
+		woodCount = 0;
+		ropeCount = 0;
+		metallCount = 0;
+		for (int i = 0; i < inventory.Items.Count; i++) {
+			if (inventory.Items [i].itemId == 13) {
+				woodIds.Add (i);
+				woodCount += inventory.Items [i].itemValue;
+			}
+			if (inventory.Items [i].itemId == 14) {
+				ropeIds.Add (i);
+				ropeCount += inventory.Items [i].itemValue;
+			}
+			if (inventory.Items [i].itemId == 12) {
+				metallIds.Add (i);
+				metallCount += inventory.Items [i].itemValue;
+			}
+		}
+		woodEx = woodCount >= woodNeed;
+		ropeEx = ropeCount >= ropeNeed;
+		metallEx = metallCount >= metallNeed;
+		if (woodEx && ropeEx && metallEx) {
+			inventory.woodCount -= woodNeed;
+			inventory.ropeCount -= ropeNeed;
+			inventory.metallCount -= metallNeed;
 		}
 	}
 

@@ -79,7 +79,7 @@ public class GameController : MonoBehaviour {
 				PlayerPrefs.SetFloat ("b:" + emptySlots[i] + "_id:" + prefabId + "_t.r.z", rotation.z);
 				PlayerPrefs.SetInt ("b:" + emptySlots[i] + "_id", prefabId);
 
-				buildings [i] = controller;
+				buildings [emptySlots [i]] = controller;
 				emptySlots.RemoveAt (i);
 				break;
 			}

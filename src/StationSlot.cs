@@ -17,7 +17,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
 
     public void UpdateSlot()
     {
-        if (item.itemType != ItemType.none)
+        if (item.itemType != Item.ItemType.None)
         {
             icon.enabled = true;
             icon.sprite = item.itemIcon;
@@ -30,7 +30,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
 
     public void OnGetItem()
     {
-        if (item.itemType != ItemType.none)
+        if (item.itemType != Item.ItemType.None)
         {
             if (currStation.finishGrowth && currStation.cropplot)
             {
@@ -67,7 +67,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
                         inv.Slots[inv.slot_FromID].UpdateSlot(inv);
                     }
 
-                    if (item.itemType != ItemType.none)
+                    if (item.itemType != Item.ItemType.None)
                     {
                         inv.AddItem(item.itemId, 1);
                     }
@@ -93,7 +93,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
                         inv.Slots[inv.slot_FromID].UpdateSlot(inv);
                     }
 
-                    if (item.itemType != ItemType.none)
+                    if (item.itemType != Item.ItemType.None)
                     {
                         inv.AddItem(item.itemId, 1);
                     }
@@ -118,7 +118,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
                         inv.Slots[inv.slot_FromID].UpdateSlot(inv);
                     }
 
-                    if (item.itemType != ItemType.none)
+                    if (item.itemType != Item.ItemType.None)
                     {
                         inv.AddItem(item.itemId, 1);
                     }
@@ -144,7 +144,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
                         inv.Slots[inv.slot_FromID].UpdateSlot(inv);
                     }
 
-                    if (item.itemType != ItemType.none)
+                    if (item.itemType != Item.ItemType.None)
                     {
                         inv.AddItem(item.itemId, 1);
                     }
