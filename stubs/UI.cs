@@ -35,6 +35,10 @@ namespace UnityEngine.UI
 
         public void Click()
         {
+            if (target == null)
+            {
+                return;
+            }
             MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public);
             try
             {
