@@ -137,7 +137,7 @@ public static partial class Scenes
         camera.transform.localEulerAngles = new Vector3(20, 0, 0);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
-        camera.AddComponent<TempCameraMove>();
+        camera.AddComponent<TempCameraMove>().speed = 5;
     }
 
     /// <summary>GameController with the item database and its three start foundations.</summary>
