@@ -29,7 +29,7 @@ public static partial class Scenes
         net.AddComponent<NetController>();
         Body(net, true);
 
-        GameObject chest = Piece("Chest", new Vector3(3, 2, 3));
+        GameObject chest = Piece("Chest", new Vector3(3, 4, 3));
         Trigger(chest, "Chest");
         ChestController cc = chest.AddComponent<ChestController>();
         for (int i = 0; i < ChestSlots; i++)
@@ -70,7 +70,7 @@ public static partial class Scenes
     /// <summary>A station: its dishes (with raw and cooked children on the cooking station; grown from scale 0 on cropplots), effect and sound.</summary>
     static GameObject Station(string name, int dishes, bool cooking)
     {
-        GameObject o = Piece(name, new Vector3(3, 2, 3));
+        GameObject o = Piece(name, new Vector3(3, 4, 3));
         Trigger(o, "Station");
         o.AddComponent<AudioSource>();
         StationController station = o.AddComponent<StationController>();
@@ -101,7 +101,7 @@ public static partial class Scenes
         if (station.treeCropplot)
         {
             GameObject palm = Obj("Palm", station.dishes[0].transform, new Vector3(0, 2.2f, 0));
-            Box(palm, Vector3.one, true, "Palm");
+            Box(palm, Vector3.one, true, "Palm").enabled = false;
             palm.AddComponent<PalmController>();
         }
         return o;
