@@ -164,6 +164,19 @@ public class RaftTests : SceneTest
         Assert.Contains(inventory.Items, i => i.itemId == 13 && i.itemValue == 10);
     }
 
+    [Fact(Skip = "needs the drifting plank of the loot part (game.pickups[0])")]
+    public void NetStopsADriftingPickup()
+    {
+        NewGame(false, 10);
+        Play("look 2 -0.3 1.6\ntap slot1\nwait 0.2\npress Attack\nwait 0.5");
+        GameObject plank = Find<GameController>("GameController").pickups[0];
+        PickupController pickup = UnityEngine.Object.Instantiate(plank, new Vector3(2, plank.transform.position.y, -40), plank.transform.rotation).GetComponent<PickupController>();
+        Play("wait 150");
+
+        Assert.Equal(0, pickup.speed);
+        Assert.True(pickup.transform.position.z < 1.5f);
+    }
+
     [Fact]
     public void ContinueBringsBackChestAndStationButNotARemovedBuilding()
     {
