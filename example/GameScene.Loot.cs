@@ -32,7 +32,7 @@ public static partial class Scenes
         background.player = player.transform;
         background.dropBarrel = dropBarrel;
 
-        GameObject chest = Obj("SupplyChest", null, new Vector3(-1.5f, 0, 1.8f));
+        GameObject chest = Obj("SupplyChest", null, new Vector3(1.5f, 0, -1.8f));
         chest.AddComponent<ChestInventoryController>();
         Box(chest, new Vector3(0.8f, 0.6f, 0.8f), false, "Pickup");
     }

@@ -146,8 +146,7 @@ public static partial class Scenes
 
         player.buildings[11].GetComponentInChildren<PalmController>().coco = Coconut();
 
-        // The drifting plank comes with the loot part; until then the shark's debris is a foundation.
-        Shark(false, game.pickups.Length > 0 ? game.pickups[0] : player.buildings[0], splashPrefab);
+        Shark(false, game.pickups[0], splashPrefab);
 
         GameObject reflection = Obj("ReflectionCamera", null, new Vector3(0, -1.6f, 0));
         reflection.transform.localEulerAngles = new Vector3(-20, 0, 0);

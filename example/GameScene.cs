@@ -83,7 +83,7 @@ public static partial class Scenes
         player.hook = hook;
 
         player.rod = player.rightItems[3].AddComponent<RodController>();
-        player.rod.spawnBobber = Obj("RodTip", player.rightItems[3].transform, new Vector3(0, 0.5f, 1)).transform;
+        player.rod.spawnBobber = Obj("RodTip", player.rightItems[3].transform, new Vector3(0, 0.5f, -1)).transform;
         player.rod.force = 6;
         player.splash = splashPrefab;
     }
@@ -187,6 +187,7 @@ public static partial class Scenes
         canvas.itemLayers[3] = hammerTab;
         canvas.hammerL = hammerTab.AddComponent<ItemLayerController>();
         canvas.hammerL.hammer = true;
+        canvas.hammerL.currId = 15;
         canvas.hammerL.itroller = inventory;
         player.hammerILtroller = canvas.hammerL;
         Window(canvas.hammerL, hammerTab.transform, false);

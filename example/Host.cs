@@ -65,9 +65,11 @@ public static class Host
                     }
                     break;
                 case "tap":
+                    Engine.RunStarts();
                     Tap(words[1]);
                     break;
                 case "drag":
+                    Engine.RunStarts();
                     Drag(words[1], words[2]);
                     break;
                 case "press":

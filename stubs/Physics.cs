@@ -38,12 +38,6 @@ namespace UnityEngine
         {
             return at + center + size / 2;
         }
-
-        internal bool Overlaps(Vector3 at, Collider other)
-        {
-            Vector3 a0 = Min(at), a1 = Max(at), b0 = other.Min(other.transform.position), b1 = other.Max(other.transform.position);
-            return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
-        }
     }
 
     public class Rigidbody : Component
@@ -170,9 +164,33 @@ namespace UnityEngine
             return body != null && !body.isKinematic;
         }
 
+        /// <summary>A live collider's box this step and whether a body carries it.</summary>
+        struct Shape
+        {
+            public Collider collider;
+            public Vector3 min, max;
+            public bool carried;
+        }
+
+        static List<Shape> Shapes()
+        {
+            List<Shape> shapes = new List<Shape>();
+            foreach (Collider c in Live())
+            {
+                Vector3 p = c.transform.position;
+                shapes.Add(new Shape { collider = c, min = c.Min(p), max = c.Max(p), carried = c.attachedRigidbody != null });
+            }
+            return shapes;
+        }
+
+        static bool Overlap(Vector3 a0, Vector3 a1, Shape b)
+        {
+            return a0.x <= b.max.x && a1.x >= b.min.x && a0.y <= b.max.y && a1.y >= b.min.y && a0.z <= b.max.z && a1.z >= b.min.z;
+        }
+
         internal static void Step()
         {
-            List<Collider> live = Live();
+            List<Shape> solid = Shapes().FindAll(s => !s.carried && !s.collider.isTrigger);
             foreach (Component comp in Engine.components.ToArray())
             {
                 if (!(comp is Rigidbody body) || body.isKinematic || !body.Alive || !body.gameObject.InScene || !body.gameObject.activeInHierarchy)
@@ -191,14 +209,13 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    foreach (Collider other in live)
+                    foreach (Shape other in solid)
                     {
-                        if (other.isTrigger || other.attachedRigidbody != null || !own.Overlaps(to, other))
+                        if (Overlap(own.Min(to), own.Max(to), other))
                         {
-                            continue;
+                            blocked = true;
+                            resting |= Overlap(own.Min(from), own.Max(from), other);
                         }
-                        blocked = true;
-                        resting |= own.Overlaps(from, other);
                     }
                 }
                 if (!resting)
@@ -210,19 +227,28 @@ namespace UnityEngine
                     body.velocity = Vector3.zero;
                 }
             }
+            List<Shape> shapes = Shapes();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            foreach (Collider a in live)
+            foreach (Shape a in shapes)
             {
-                if (a.attachedRigidbody == null || !a.Live)
+                if (!a.carried)
                 {
                     continue;
                 }
-                foreach (Collider b in live)
+                foreach (Shape b in shapes)
                 {
-                    if (a != b && b.gameObject != a.gameObject && a.Overlaps(a.transform.position, b))
+                    if (a.collider != b.collider && b.collider.gameObject != a.collider.gameObject && Overlap(a.min, a.max, b))
                     {
-                        now.Add(a.id < b.id ? (a, b) : (b, a));
+                        now.Add(a.collider.id < b.collider.id ? (a.collider, b.collider) : (b.collider, a.collider));
                     }
+                }
+            }
+            foreach ((Collider a, Collider b) in contacts)
+            {
+                if (!now.Contains((a, b)) && a.Live && b.Live && (a.isTrigger || b.isTrigger))
+                {
+                    Engine.SendToObject(a.gameObject, "OnTriggerExit", b);
+                    Engine.SendToObject(b.gameObject, "OnTriggerExit", a);
                 }
             }
             foreach ((Collider a, Collider b) in now)
@@ -240,14 +266,6 @@ namespace UnityEngine
                 {
                     Engine.SendToObject(a.gameObject, "OnCollisionEnter", new Collision { collider = b });
                     Engine.SendToObject(b.gameObject, "OnCollisionEnter", new Collision { collider = a });
-                }
-            }
-            foreach ((Collider a, Collider b) in contacts)
-            {
-                if (!now.Contains((a, b)) && a.Live && b.Live && (a.isTrigger || b.isTrigger))
-                {
-                    Engine.SendToObject(a.gameObject, "OnTriggerExit", b);
-                    Engine.SendToObject(b.gameObject, "OnTriggerExit", a);
                 }
             }
             contacts = now;

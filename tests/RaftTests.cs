@@ -164,7 +164,7 @@ public class RaftTests : SceneTest
         Assert.Contains(inventory.Items, i => i.itemId == 13 && i.itemValue == 10);
     }
 
-    [Fact(Skip = "needs the drifting plank of the loot part (game.pickups[0])")]
+    [Fact]
     public void NetStopsADriftingPickup()
     {
         NewGame(false, 10);
