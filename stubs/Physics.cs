@@ -6,10 +6,7 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force,
-        Acceleration,
-        Impulse,
-        VelocityChange
+        Impulse
     }
 
     public class Collider : Component
@@ -17,9 +14,8 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
         public Vector3 size = Vector3.one;
-        public Vector3 center;
 
-        public Rigidbody attachedRigidbody
+        internal Rigidbody attachedRigidbody
         {
             get { return GetComponentInParent<Rigidbody>(); }
         }
@@ -31,64 +27,36 @@ namespace UnityEngine
 
         internal Vector3 Min(Vector3 at)
         {
-            return at + center - size / 2;
+            return at - size / 2;
         }
 
         internal Vector3 Max(Vector3 at)
         {
-            return at + center + size / 2;
+            return at + size / 2;
         }
     }
 
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
-        public float mass = 1;
-        public Vector3 velocity;
+        internal Vector3 velocity;
 
+        /// <summary>An impulse on a body of unit mass.</summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (mode == ForceMode.Impulse)
-            {
-                velocity += force / mass;
-            }
-            else if (mode == ForceMode.VelocityChange)
-            {
-                velocity += force;
-            }
-            else
-            {
-                velocity += force * Time.fixedDeltaTime / (mode == ForceMode.Force ? mass : 1);
-            }
+            velocity += force;
         }
     }
 
     public class Collision
     {
         public Collider collider;
-
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return collider.transform; }
-        }
     }
 
     public struct RaycastHit
     {
         public Collider collider;
         public Vector3 point;
-        public float distance;
-
-        public Transform transform
-        {
-            get { return collider == null ? null : collider.transform; }
-        }
     }
 
     public static class Physics
@@ -138,7 +106,7 @@ namespace UnityEngine
                     continue;
                 }
                 best = enter;
-                hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(enter), distance = enter };
+                hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(enter) };
             }
             return hitInfo.collider != null;
         }
@@ -197,10 +165,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (body.useGravity)
-                {
-                    body.velocity += gravity * Time.fixedDeltaTime;
-                }
+                body.velocity += gravity * Time.fixedDeltaTime;
                 Vector3 from = body.transform.position, to = from + body.velocity * Time.fixedDeltaTime;
                 bool blocked = false, resting = false;
                 foreach (Component part in body.gameObject.components)

@@ -88,11 +88,6 @@ namespace UnityEngine
             Set(key, value.ToString("R", CultureInfo.InvariantCulture));
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             if (Values.Remove(key))

@@ -74,18 +74,10 @@ namespace UnityEngine
             return current + d / dist * maxDistanceDelta;
         }
 
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
-
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 
         public override string ToString()
         {
@@ -261,7 +253,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = (float)(Math.PI / 180.0);
         public const float Rad2Deg = (float)(180.0 / Math.PI);
-        public const float Infinity = float.PositiveInfinity;
 
         public static float MoveTowards(float current, float target, float maxDelta)
         {
@@ -272,11 +263,7 @@ namespace UnityEngine
             return current + Math.Sign(target - current) * maxDelta;
         }
 
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-
         public static float Clamp(float value, float min, float max) => value < min ? min : (value > max ? max : value);
-
-        public static int Clamp(int value, int min, int max) => value < min ? min : (value > max ? max : value);
 
         public static float Clamp01(float value) => value < 0f ? 0f : (value > 1f ? 1f : value);
 
@@ -292,14 +279,7 @@ namespace UnityEngine
 
         public static float Cos(float f) => (float)Math.Cos(f);
 
-        public static float Asin(float f) => (float)Math.Asin(f);
-
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
-        }
     }
 
     public static class Random
@@ -358,22 +338,9 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b) : this(r, g, b, 1f)
-        {
-        }
-
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public override string ToString()
-        {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            return "RGBA(" + r.ToString("F3", c) + ", " + g.ToString("F3", c) + ", " + b.ToString("F3", c) + ", " + a.ToString("F3", c) + ")";
-        }
     }
 
     public struct Ray

@@ -292,12 +292,6 @@ namespace UnityEngine
             get { return owner == null ? null : owner.transform; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
         public override string name
         {
             get { return owner == null ? null : owner.name; }
@@ -380,17 +374,6 @@ namespace UnityEngine
             foreach (Coroutine c in Engine.routines)
             {
                 if (c.owner == this && c.method == method)
-                {
-                    c.done = true;
-                }
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in Engine.routines)
-            {
-                if (c.owner == this)
                 {
                     c.done = true;
                 }
