@@ -191,6 +191,19 @@ public class RaftTests : SceneTest
     }
 
     [Fact]
+    public void ABuildingPlacedAfterContinueTakesTheRemovedOnesPlace()
+    {
+        NewGame(true, 2, 1);
+        Play("tap slot1\nwait 1\nlook 2 0.1 0\nwait 0.1\n" + Chop + Chop + Chop + Chop + "tap MenuButton\ntap Yes\nwait 1.5\ntap No\ntap Continue\nwait 1.5\n"
+            + "tap slot2\nwait 1\ntap HammerButton\ntap Foundation\nlook -2 0.2 2\npress Attack\nwait 0.2\npress Attack\nwait 0.5");
+
+        GameController game = Find<GameController>("GameController");
+        Assert.Equal(new Vector3(-2, 0, 0), game.buildings[0].transform.position);
+        Assert.Equal(new Vector3(-2, 0, 2), game.buildings[2].transform.position);
+        Assert.Equal(0, PlayerPrefs.GetInt("b:2_id"));
+    }
+
+    [Fact]
     public void ReflectionCameraRendersIntoTheMirrorTexture()
     {
         NewGame(false);
