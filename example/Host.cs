@@ -59,10 +59,7 @@ public static class Host
                 case "quit":
                     return false;
                 case "wait":
-                    for (int i = (int)Math.Round(Number(words[1]) / Time.deltaTime); i > 0 && !quit; i--)
-                    {
-                        Engine.Step();
-                    }
+                    Wait(Number(words[1]));
                     break;
                 case "tap":
                     Engine.RunStarts();
@@ -80,7 +77,7 @@ public static class Host
                     break;
                 case "hold":
                     Input.held.Add(words[1]);
-                    Engine.Run(Number(words[2]));
+                    Wait(Number(words[2]));
                     Input.held.Remove(words[1]);
                     break;
                 case "goto":
@@ -111,6 +108,15 @@ public static class Host
     {
         public HostError(string message) : base(message)
         {
+        }
+    }
+
+    /// <summary>Runs the frames of S seconds, or until the game quits.</summary>
+    static void Wait(float seconds)
+    {
+        for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0 && !quit; i--)
+        {
+            Engine.Step();
         }
     }
 

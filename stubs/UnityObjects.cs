@@ -168,7 +168,7 @@ namespace UnityEngine
             }
             else
             {
-                Engine.StopRoutinesIn(this);
+                Engine.StopInactiveRoutines();
             }
         }
 
