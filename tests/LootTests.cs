@@ -14,9 +14,7 @@ public class LootTests : SceneTest
 
     List<string> World()
     {
-        int from = output.Count;
-        Play("world");
-        return output.GetRange(from, output.Count - from);
+        return Printed("world");
     }
 
     /// <summary>The positions of the root clones of a prefab, as `world` prints them.</summary>

@@ -30,12 +30,18 @@ public abstract class SceneTest : IDisposable
         }
     }
 
+    /// <summary>What the command prints.</summary>
+    protected List<string> Printed(string command)
+    {
+        int from = output.Count;
+        Host.Execute(command);
+        return output.GetRange(from, output.Count - from);
+    }
+
     /// <summary>What `show` prints now.</summary>
     protected List<string> Show()
     {
-        int from = output.Count;
-        Host.Execute("show");
-        return output.GetRange(from, output.Count - from);
+        return Printed("show");
     }
 
     /// <summary>The `show` line of the element NAME, or null when it is not visible.</summary>
