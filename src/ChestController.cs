@@ -14,7 +14,7 @@ public class ChestController : MonoBehaviour {
 			database = GameObject.FindGameObjectWithTag ("GameController").GetComponent<ItemDatabase> ();
 			for (int i = 0; i < items.Count; i++) {
 				if (PlayerPrefs.GetInt ("Ch_" + GetComponent<BuildingController> ().id + "S_" + i + "v_") > 0) {
-					items [i] = database.items [PlayerPrefs.GetInt ("Ch_" + GetComponent<BuildingController> ().id + "S_" + i + "id_")];
+					items [i] = database.GetItem (PlayerPrefs.GetInt ("Ch_" + GetComponent<BuildingController> ().id + "S_" + i + "id_"));
 					items [i].itemValue = PlayerPrefs.GetInt ("Ch_" + GetComponent<BuildingController> ().id + "S_" + i + "v_");
 
 				}

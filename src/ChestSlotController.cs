@@ -40,6 +40,14 @@ public class ChestSlotController : MonoBehaviour, IDropHandler {
 
 	public void OnDrop(PointerEventData eventData){
 		if (inv.draggingItem) {
+			if (item.itemId == 11) inv.grassCount += item.itemValue;
+			if (item.itemId == 13) inv.woodCount += item.itemValue;
+			if (item.itemId == 12) inv.metallCount += item.itemValue;
+			if (item.itemId == 14) inv.ropeCount += item.itemValue;
+			if (inv.dragItem.itemId == 11) inv.grassCount -= inv.dragItem.itemValue;
+			if (inv.dragItem.itemId == 13) inv.woodCount -= inv.dragItem.itemValue;
+			if (inv.dragItem.itemId == 12) inv.metallCount -= inv.dragItem.itemValue;
+			if (inv.dragItem.itemId == 14) inv.ropeCount -= inv.dragItem.itemValue;
 			if (item.itemType != Item.ItemType.None) {
 				inv.Items [inv.slot_FromID] = item;
 				currChest.items [slotNumber] = inv.dragItem;
@@ -53,9 +61,7 @@ public class ChestSlotController : MonoBehaviour, IDropHandler {
 			}
 			if (inv.slot_FromID < 5) {
 				inv.Slots [inv.slot_FromID].GetComponent<Button> ().enabled = true;
-				if (slotNumber > 4) {
-					inv.DropHands (inv.dragItem.itemId);
-				}
+				inv.DropHands (inv.dragItem.itemId);
 			}
 		}
 	}

@@ -33,6 +33,7 @@ public class PalmController : MonoBehaviour
         }
         if (currHp <= 0)
         {
+            currHp = 100;
             inventory.AddItem(30, 1);
             GetComponentInParent<StationController>().OnGetItem();
         }

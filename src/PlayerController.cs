@@ -276,11 +276,11 @@ public class PlayerController : MonoBehaviour
     {
         if (building)
         {
-            // With the hammer (index 1) held, the confirm also plays its strike, refreshes the
-            // hammer layer and brings the crosshair back.
+            // With the hammer (index 1) held, the confirm also plays its strike, pays a hammer-tab
+            // piece (ids 15 and up) through the hammer layer and brings the crosshair back.
             if (currItemRight == 1 && canBuild)
             {
-                hammerILtroller.UpdateRef();
+                if (currBuildId >= 15) hammerILtroller.UpdateRef();
                 rightAnimator.SetTrigger("Hit");
                 building = false;
                 buildingPlace.SetActive(building);
@@ -317,11 +317,11 @@ public class PlayerController : MonoBehaviour
             }
             else if (currItemRight == 1)
             {
-                // resCan gates every hammer action. Outside repair mode it starts placing the item
-                // currId selected in the hammer layer.
+                // resCan gates every hammer action. Unless Repair (id 32) is the pick, it starts
+                // placing the item currId selected in the hammer layer.
                 if (hammerILtroller.resCan)
                 {
-                    if (!repair)
+                    if (!repair || hammerILtroller.currId != 32)
                     {
                         Building(hammerILtroller.currId);
                         ctoller.ChangeLayer(0);
@@ -338,6 +338,8 @@ public class PlayerController : MonoBehaviour
                             if (infoText.enabled)
                             {
                                 inventory.DropItem(13, 1);
+                                inventory.woodCount--;
+                                hammerILtroller.UpdateWindow(hammerILtroller.showItem);
                                 StartCoroutine(AxeAttack(-25));
                                 attack = true;
                             }

@@ -159,6 +159,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
                 }
             }
    
+            if (inv.slot_FromID < 5) inv.Slots[inv.slot_FromID].GetComponent<Button>().enabled = true;
             inv.CloseDraggerItem();
         }
     }

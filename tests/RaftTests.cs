@@ -34,7 +34,7 @@ public class RaftTests : SceneTest
     [Fact]
     public void HammerPlacesAFoundationOnASnapPointAndTakesItsCost()
     {
-        InventoryController inventory = NewGame(true, 1);
+        InventoryController inventory = NewGame(true, 1, 6);
         Play("tap slot1\nwait 1\ntap HammerButton\nwait 0.1\ntap Foundation\nwait 0.1\nlook -2 0.2 2\npress Attack\nwait 0.2");
         Assert.NotNull(Element("BuildingPlace"));
         Play("press Attack\nwait 0.5");
@@ -44,6 +44,10 @@ public class RaftTests : SceneTest
         Assert.Equal(8, inventory.woodCount);
         Assert.Equal(9, inventory.ropeCount);
         Assert.Equal(4, PlayerPrefs.GetInt("BC"));
+        Play("look -2 0.2 0\ntap slot2\nwait 0.2\npress Attack\nwait 0.5");
+        Assert.Single(Buildings("Cooking Station"));
+        Assert.Equal(8, inventory.woodCount);
+        Assert.Equal(9, inventory.ropeCount);
     }
 
     [Fact]
@@ -69,6 +73,9 @@ public class RaftTests : SceneTest
 
         Assert.Equal(100, Buildings("Foundation")[0].currHp);
         Assert.Equal(9, inventory.Items.Where(i => i.itemId == 13).Sum(i => i.itemValue));
+        Assert.Equal(9, inventory.woodCount);
+        Play("tap HammerButton\ntap Foundation\nwait 0.1\npress Attack\nwait 0.2");
+        Assert.NotNull(Element("BuildingPlace"));
     }
 
     [Fact]
@@ -95,6 +102,8 @@ public class RaftTests : SceneTest
         Assert.Contains(inventory.Items, i => i.itemId == 30);
         Assert.Contains(inventory.Items, i => i.itemId == 31);
         Assert.False(Buildings("Tree Cropplot")[0].GetComponent<StationController>().finishGrowth);
+        Play("drag slot2 StationSlot\nwait 60\nlook 1.5 2.9 0\nwait 0.1\n" + Chop);
+        Assert.True(Buildings("Tree Cropplot")[0].GetComponent<StationController>().finishGrowth);
     }
 
     [Fact]
@@ -133,7 +142,9 @@ public class RaftTests : SceneTest
         InventoryController inventory = NewGame(false, 6, 22);
         Play("look -2 0.2 0\ntap slot1\nwait 0.2\npress Attack\nwait 0.5\ngoto -1 1 0\nwait 0.1");
         Assert.Equal("StationSlot \"Cooking Station\" \"Put here raw food.\"", Element("StationSlot"));
-        Play("drag slot2 StationSlot\nwait 18");
+        Play("drag slot2 StationSlot");
+        Assert.Empty(Printed("tap slot2"));
+        Play("wait 18");
         Assert.Equal("StationSlot [Fish] \"Cooking Station\" \"Put here raw food.\"", Element("StationSlot"));
         Play("wait 1\ntap StationSlot");
 
@@ -154,14 +165,19 @@ public class RaftTests : SceneTest
     [Fact]
     public void ChestKeepsDroppedItemsAndGivesThemBack()
     {
-        InventoryController inventory = NewGame(true, 5);
-        Play("look -2 0.2 0\ntap slot1\nwait 0.2\npress Attack\nwait 0.5\ngoto -1 1 0\nwait 0.1\ntap ChestButton\nwait 0.1\ndrag slot2 ChestSlot0\nwait 0.1");
+        InventoryController inventory = NewGame(true, 5, 2);
+        Play("look -2 0.2 0\ntap slot1\nwait 0.2\npress Attack\nwait 0.5\ngoto -1 1 0\ntap slot2\nwait 1\ntap ChestButton\nwait 0.1\ndrag slot3 ChestSlot0\nwait 0.1");
         Assert.Equal("ChestSlot0 [Wood] \"10\"", Element("ChestSlot0"));
-        Assert.Null(inventory.Items[2].itemName);
-        Play("tap ChestSlot0\nwait 0.1");
+        Assert.Null(inventory.Items[3].itemName);
+        Assert.Equal(0, inventory.woodCount);
+        Play("drag slot4 ChestSlot0\nwait 0.1");
+        Assert.Equal(new[] { 10, 0 }, new[] { inventory.woodCount, inventory.ropeCount });
+        Play("drag slot2 ChestSlot1\nwait 1\ntap ChestSlot0\nwait 0.1");
 
         Assert.Equal("ChestSlot0", Element("ChestSlot0"));
-        Assert.Contains(inventory.Items, i => i.itemId == 13 && i.itemValue == 10);
+        Assert.Contains(inventory.Items, i => i.itemId == 14 && i.itemValue == 10);
+        Assert.Equal(10, inventory.ropeCount);
+        Assert.Contains("drop_Axe", output);
     }
 
     [Fact]
@@ -180,13 +196,14 @@ public class RaftTests : SceneTest
     [Fact]
     public void ContinueBringsBackChestAndStationButNotARemovedBuilding()
     {
-        NewGame(true, 5, 6, 2, 22);
+        NewGame(true, 5, 6, 2, 22).AddItem(13, 3);
         Play("look -2 0.2 0\ntap slot1\nwait 0.2\npress Attack\nwait 0.5\nlook 0.01 0.2 0\ntap slot2\nwait 0.2\npress Attack\nwait 0.5\ndrag slot4 StationSlot\n"
-            + "goto -1 1 0\nwait 0.1\ntap ChestButton\nwait 0.1\ndrag slot0#2 ChestSlot0\nwait 0.1\ntap ChestButton\ngoto 0 1 0\ntap slot3\nwait 1\nlook 2 0.1 0\n" + Chop + Chop + Chop + Chop
+            + "goto -1 1 0\nwait 0.1\ntap ChestButton\nwait 0.1\ndrag slot0#2 ChestSlot0\ndrag slot2#2 ChestSlot1\nwait 0.1\ntap ChestButton\ngoto 0 1 0\ntap slot3\nwait 1\nlook 2 0.1 0\n" + Chop + Chop + Chop + Chop
             + "tap MenuButton\ntap Yes\nwait 1.5\ntap No\ntap Continue\nwait 1.5\ngoto -1 1 0\nwait 0.1\ntap ChestButton\nwait 0.1");
 
         Assert.Equal(2, Buildings("Foundation").Length);
         Assert.Equal("ChestSlot0 [Wood] \"10\"", Element("ChestSlot0"));
+        Assert.Equal("ChestSlot1 [Wood] \"3\"", Element("ChestSlot1"));
         Assert.Equal(23, Buildings("Cooking Station")[0].GetComponent<StationController>().item.itemId);
     }
 
