@@ -19,7 +19,8 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
+        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
+        [SerializeField] float fill = 1;
     }
 
     public class Text : Graphic
