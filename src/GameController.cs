@@ -101,7 +101,7 @@ public class GameController : MonoBehaviour {
 
 	public void RemoveBuilding(BuildingController controller){
 		PlayerPrefs.SetInt ("b:" + controller.id + "_id", -1);
-		buildings.Remove (controller);
+		buildings [controller.id] = null;
 	}
 
 	public void EnableColliders(string tag){

@@ -86,6 +86,7 @@ public class ItemLayerController : MonoBehaviour {
             resIcon[i].enabled = false;
             resCount[i].text = string.Empty;
         }
+        resCan = true;
         for (int i = 0; i < ress; i++)
         {
             if(need[i] == false)

@@ -390,7 +390,7 @@ public class PlayerController : MonoBehaviour
                     {
                         if (inventory.Items[i].itemId==21)
                         {
-                            DropItemFromHand(21);
+                            if (!selectRightItemProcess) DropItemFromHand(21);
                             inventory.Items[i] = GameObject.FindGameObjectWithTag("GameController").GetComponent<ItemDatabase>().items[28];
                             inventory.Slots[i].UpdateSlot(inventory);
                         }
@@ -998,7 +998,7 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public void OnRotateBuild()
     {
-        hitPoint.collider.transform.localEulerAngles += new Vector3(0, 90, 0);
+        if (hitPoint.collider != null) hitPoint.collider.transform.localEulerAngles += new Vector3(0, 90, 0);
     }
 
     /// <summary>

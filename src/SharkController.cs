@@ -127,7 +127,7 @@ public class SharkController : MonoBehaviour {
     IEnumerator Ender()
     {
         anim.SetBool("Attack", false);
-        Vector3 bottom = transform.forward * 6f + Vector3.down * 15f;
+        Vector3 bottom = this.transform.position + transform.forward * 6f + Vector3.down * 15f;
         while (this.transform.position.y > -10f)
         {
             this.transform.position = Vector3.MoveTowards(this.transform.position, bottom, Time.deltaTime * speed * 1.5f);
@@ -214,6 +214,7 @@ public class SharkController : MonoBehaviour {
 
     public void OnGetDamage(float dmg)
     {
+        if (currHp <= 0) return;
         currHp -= dmg;
         if (currHp <= 0)
         {

@@ -140,7 +140,7 @@ public class StationController : MonoBehaviour {
                 dishes[0].transform.GetChild(0).gameObject.SetActive(true);
 
                 effect.Play();
-                StartCoroutine(Cooking(_item.itemId));
+                StartCoroutine("Cooking", _item.itemId);
             }
             if (_item.itemId == 26)
             {
@@ -149,7 +149,7 @@ public class StationController : MonoBehaviour {
                 dishes[2].transform.GetChild(0).gameObject.SetActive(true);
 
                 effect.Play();
-                StartCoroutine(Cooking(_item.itemId));
+                StartCoroutine("Cooking", _item.itemId);
             }
             if (_item.itemId == 24)
             {
@@ -158,7 +158,7 @@ public class StationController : MonoBehaviour {
                 dishes[1].transform.GetChild(0).gameObject.SetActive(true);
 
                 effect.Play();
-                StartCoroutine(Cooking(_item.itemId));
+                StartCoroutine("Cooking", _item.itemId);
             }
         }
         else
@@ -172,7 +172,7 @@ public class StationController : MonoBehaviour {
             item = _item;
 
             effect.Play();
-            StartCoroutine(Cooking(_item.itemId));
+            StartCoroutine("Cooking", _item.itemId);
         }
 
         if (cropplot || treeCropplot)
@@ -183,7 +183,7 @@ public class StationController : MonoBehaviour {
                 item = _item;
             }
             
-            StartCoroutine(Growth());
+            StartCoroutine("Growth");
         }
     }
 

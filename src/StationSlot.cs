@@ -70,6 +70,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
                     if (item.itemType != Item.ItemType.None)
                     {
                         inv.AddItem(item.itemId, 1);
+                        currStation.OnGetItem();
                     }
 
                     item = inv.dragItem;
@@ -96,6 +97,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
                     if (item.itemType != Item.ItemType.None)
                     {
                         inv.AddItem(item.itemId, 1);
+                        currStation.OnGetItem();
                     }
 
                     item = inv.dragItem;
@@ -121,6 +123,7 @@ public class StationSlot : MonoBehaviour, IDropHandler {
                     if (item.itemType != Item.ItemType.None)
                     {
                         inv.AddItem(item.itemId, 1);
+                        currStation.OnGetItem();
                     }
 
                     item = inv.dragItem;

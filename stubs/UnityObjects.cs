@@ -353,6 +353,7 @@ namespace UnityEngine
         internal int frame;
         internal int phase;
         internal bool done;
+        internal bool named;
     }
 
     public class MonoBehaviour : Behaviour
@@ -369,11 +370,19 @@ namespace UnityEngine
             return c;
         }
 
+        /// <summary>Only a routine started by its name can be stopped by its name.</summary>
+        public Coroutine StartCoroutine(string methodName, object value = null)
+        {
+            Coroutine c = StartCoroutine((IEnumerator)Engine.Call(this, methodName, value));
+            c.named = true;
+            return c;
+        }
+
         public void StopCoroutine(string method)
         {
             foreach (Coroutine c in Engine.routines)
             {
-                if (c.owner == this && c.method == method)
+                if (c.owner == this && c.named && c.method == method)
                 {
                     c.done = true;
                 }

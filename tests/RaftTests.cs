@@ -37,6 +37,8 @@ public class RaftTests : SceneTest
         InventoryController inventory = NewGame(true, 1, 6);
         Play("tap slot1\nwait 1\ntap HammerButton\nwait 0.1\ntap Foundation\nwait 0.1\nlook -2 0.2 2\npress Attack\nwait 0.2");
         Assert.NotNull(Element("BuildingPlace"));
+        Play("look 0 30 0\nwait 0.1\ntap Rotate\nlook -2 0.2 2\nwait 0.1");
+        Assert.DoesNotContain(output, line => line.StartsWith("Exception"));
         Play("press Attack\nwait 0.5");
 
         Assert.Null(Element("BuildingPlace"));
@@ -109,7 +111,7 @@ public class RaftTests : SceneTest
     [Fact]
     public void SharkBitesAFoundationAndTheSpearHurtsIt()
     {
-        NewGame(false, 3);
+        InventoryController inventory = NewGame(false, 3);
         Play("tap slot1\nwait 1");
         for (int i = 0; i < 400 && Buildings("Foundation").All(b => b.currHp == 100); i++)
         {
@@ -123,17 +125,23 @@ public class RaftTests : SceneTest
 
         Assert.True(shark.currHp < 150);
         Assert.Contains(Buildings("Foundation"), b => b.currHp < 100);
+        shark.OnGetDamage(150);
+        int meat = inventory.Items.Where(i => i.itemId == 24).Sum(i => i.itemValue);
+        shark.OnGetDamage(10);
+        Assert.Equal(meat, inventory.Items.Where(i => i.itemId == 24).Sum(i => i.itemValue));
     }
 
     [Fact]
     public void TinCanFillsWithSaltWaterFromTheSea()
     {
-        InventoryController inventory = NewGame(false, 21);
+        InventoryController inventory = NewGame(false, 21, 21);
         Play("tap slot1\nwait 1\nlook 0 0 2\nwait 0.1");
         Assert.Equal("InfoText \"Get water\"", Element("InfoText"));
-        Play("press Attack\nwait 0.1");
+        Play("press Attack\nwait 0.5");
 
+        Assert.DoesNotContain(output, line => line.StartsWith("Exception"));
         Assert.Equal(28, inventory.Items[1].itemId);
+        Assert.Equal(28, inventory.Items[2].itemId);
     }
 
     [Fact]
@@ -147,19 +155,29 @@ public class RaftTests : SceneTest
         Play("wait 18");
         Assert.Equal("StationSlot [Fish] \"Cooking Station\" \"Put here raw food.\"", Element("StationSlot"));
         Play("wait 1\ntap StationSlot");
-
         Assert.Contains(inventory.Items, i => i.itemId == 23);
+
+        inventory.AddItem(22, 2);
+        Play("drag slot2 StationSlot\nwait 10\ntap StationSlot\ndrag slot2 StationSlot\nwait 10");
+        Assert.Equal("StationSlot [Fish] \"Cooking Station\" \"Put here raw food.\"", Element("StationSlot"));
+        Play("drag slot2 StationSlot\nwait 10");
+        Assert.Equal("StationSlot [Fish] \"Cooking Station\" \"Put here raw food.\"", Element("StationSlot"));
     }
 
     [Fact]
     public void CropplotGivesTwoPotatoesOnlyWhenGrown()
     {
-        InventoryController inventory = NewGame(false, 8, 26);
+        InventoryController inventory = NewGame(false, 8, 26, 26);
+        Func<int> potatoes = () => inventory.Items.Where(i => i.itemId == 26).Sum(i => i.itemValue);
         Play("look -2 0.2 0\ntap slot1\nwait 0.2\npress Attack\nwait 0.5\ngoto -1 1 0\nwait 0.1\ndrag slot2 StationSlot\nwait 1\ntap StationSlot");
-        Assert.Equal(1, inventory.Items.Where(i => i.itemId == 26).Sum(i => i.itemValue));
+        Assert.Equal(2, potatoes());
+        Play("wait 40\ndrag slot2 StationSlot\ntap StationSlot");
+        Assert.Equal(2, potatoes());
+        Play("drag slot2 StationSlot\nwait 15\ndrag slot2 StationSlot\nwait 10\ntap StationSlot");
+        Assert.Equal(2, potatoes());
         Play("drag slot1 StationSlot\nwait 40\ntap StationSlot");
 
-        Assert.Equal(2, inventory.Items.Where(i => i.itemId == 26).Sum(i => i.itemValue));
+        Assert.Equal(3, potatoes());
     }
 
     [Fact]
