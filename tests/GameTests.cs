@@ -1,5 +1,4 @@
-// Game scene core jobs: G1 new game, G2 save and continue, G3 survival, G8 inventory, G10
-// crafting, G20 pause.
+// The Game scene's core: new game, save and continue, survival, inventory, crafting, pause.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;

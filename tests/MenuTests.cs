@@ -1,4 +1,4 @@
-// Menu scene jobs M1-M7.
+// The Menu scene: start, new game, continue, quit, rate, banner and the background raft.
 using System.Linq;
 using UnityEngine;
 using Xunit;

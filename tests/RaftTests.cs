@@ -1,4 +1,4 @@
-// The raft's jobs played through the Game scene: building, repair, axe and palms, shark and spear,
+// The raft played through the Game scene: building, repair, axe and palms, shark and spear,
 // tin can, stations, chest, net, save and continue, the reflection camera.
 using System;
 using System.Linq;
