@@ -16,7 +16,7 @@ public class BackgroundSlot : MonoBehaviour, IDropHandler {
 			} else {
 				inventory.DropHands (inventory.dragItem.itemId);
 				Quaternion rot = Quaternion.Euler(dropBarrel.transform.eulerAngles + player.eulerAngles);
-				GameObject barrel = Instantiate (dropBarrel, player.position + Vector3.up + player.forward * 0.9f - player.right * 0.75f, rot) as GameObject;
+				GameObject barrel = Instantiate (dropBarrel, player.position + Vector3.up + player.forward * 0.9f - player.right * 0.75f, rot);
 				barrel.GetComponent<DropBarrelController> ().item = inventory.dragItem;
 				barrel.GetComponent<Rigidbody> ().AddForce (player.forward * 5, ForceMode.Impulse);
 				if(inventory.dragItem.itemId == 13){

@@ -404,7 +404,7 @@ public class Item
         itemPower = power;
         itemValue = value;
         itemType = type;
-        itemIcon = Resources.Load<Sprite>(""+ name);
+        itemIcon = Resources.Load<Sprite>(name);
         wood = woodPrice;
         rope = ropePrice;
         metall = metallPrice;

@@ -205,8 +205,7 @@ public class SharkController : MonoBehaviour {
     {
         yield return new WaitForSeconds(Random.Range(5f, 15f));
 
-        int _r = Random.Range(0, 4);
-        idTracker = _r;
+        idTracker = Random.Range(0, 4);
         tracker.circuit = waypointer[idTracker];
 
         StartCoroutine(FixRangeCircuit());
