@@ -143,14 +143,14 @@ public class InventoryController : MonoBehaviour {
         dragItemGameObject.transform.GetChild(1).GetComponent<Text>().text = item.itemDesc;
     }
 
-    public void Build(int id)
+    public void Build(int slotNumber)
     {
-        player.Building(Slots[id].item.itemId);
+        player.Building(Slots[slotNumber].item.itemId);
     }
 
-    public void EquipItem(int id)
+    public void EquipItem(int slotNumber)
     {
-        player.TakeItem(Slots[id].item.itemId, Slots[id].item.itemType);
+        player.TakeItem(Slots[slotNumber].item.itemId, Slots[slotNumber].item.itemType);
     }
 
     public void Restore(int id)

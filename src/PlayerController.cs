@@ -4,9 +4,9 @@
  * coroutine casts a ray from the screen centre every frame into the shared hit field. It also sets
  * infoText as the flag for whether the crosshair is on a valid target, and the attack, loot and
  * water actions later read that flag and hit. Hand models are moved by coroutines that step the
- * angles _v and _k, and the selectRightItemProcess and building flags gate new input while those
- * run. Building uses a preview object that the Build coroutine moves each physics step; Attack
- * places it and CancelBuild discards it.
+ * angles rightAngle and leftAngle, and the selectRightItemProcess and building flags gate new
+ * input while those run. Building uses a preview object that the Build coroutine moves each physics
+ * step; Attack places it and CancelBuild discards it.
  */
 using System.Collections;
 using UnityEngine;
@@ -90,12 +90,12 @@ public class PlayerController : MonoBehaviour
     public bool selectLeftItemProcess = false;
 
     /// <summary>
-    /// Hand pitch angles in degrees for the right (_v) and left (_k) hand: -30 is rest, 0 is raised
+    /// Hand pitch angles in degrees for the right and left hand: -30 is rest, 0 is raised
     /// and -90 is lowered out of view. TakeItem compares them exactly, which works because
     /// MoveTowards lands exactly on its target.
     /// </summary>
-    private float _v=-30;
-    private float _k=-30;
+    private float rightAngle=-30;
+    private float leftAngle=-30;
 
     /// <summary>
     /// rightItems and rightId are parallel: rightId[i] is the item id shown by the model
@@ -139,8 +139,8 @@ public class PlayerController : MonoBehaviour
         gtroller = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
 
         // Both angles restart at the rest pose, matching the field initialisers.
-        _v = -30;
-        _k = -30;
+        rightAngle = -30;
+        leftAngle = -30;
 
         StartCoroutine(Eyes());
         StartCoroutine(SaveStats());
@@ -721,9 +721,9 @@ public class PlayerController : MonoBehaviour
             if (currItemRight > -1)
             {
                 // When an item is already held, the switch happens only with the hand fully raised
-                // (_v of 0) and for a different id. SelectItem then lowers, swaps and raises the
-                // hand.
-                if (_v==0)
+                // (rightAngle of 0) and for a different id. SelectItem then lowers, swaps and raises
+                // the hand.
+                if (rightAngle==0)
                 {
                     if (rightId[currItemRight] != id)
                     {
@@ -758,7 +758,7 @@ public class PlayerController : MonoBehaviour
             {
                 // With an empty hand, the item is equipped at once, but only while the hand is at
                 // rest (-30) or lowered (-90) and not moving between poses.
-                if (_v == -30 || _v==-90)
+                if (rightAngle == -30 || rightAngle==-90)
                 {
                     for (int i = 0; i < rightId.Length; i++)
                     {
@@ -844,7 +844,7 @@ public class PlayerController : MonoBehaviour
     /// The hand goes down at speed 300, so this rotation does not clear selectRightItemProcess. The
     /// raise at 301 that follows clears it once the new model is shown.
     /// </summary>
-    IEnumerator SelectItem(bool rightHand, int newItemId)
+    IEnumerator SelectItem(bool rightHand, int newItemIndex)
     {
         if (rightHand)
         {
@@ -852,39 +852,39 @@ public class PlayerController : MonoBehaviour
             StartCoroutine(RotateRightHand(-90, 300));
             yield return new WaitForSeconds(0.4f);
             rightItems[currItemRight].SetActive(false);
-            print("equip_" + rightItems[newItemId].name);
-            rightItems[newItemId].SetActive(true);
-            currItemRight = newItemId;
+            print("equip_" + rightItems[newItemIndex].name);
+            rightItems[newItemIndex].SetActive(true);
+            currItemRight = newItemIndex;
             StartCoroutine(RotateRightHand(0		, 301));
         }
     }
 
     /// <summary>
-    /// Steps _k toward value by speed degrees per second each frame, so going from -30 to 0 at 200
-    /// takes 0.15 s. If dropHand is set, the target changes to -90.
+    /// Steps leftAngle toward value by speed degrees per second each frame, so going from -30 to 0 at
+    /// 200 takes 0.15 s. If dropHand is set, the target changes to -90.
     /// </summary>
     IEnumerator RotateLeftHand(float value, float speed)
     {
-        while (_k!=value)
+        while (leftAngle!=value)
         {
             if (!dropHand)
             {
-                _k = Mathf.MoveTowards(_k, value, Time.deltaTime * speed);
-                leftHand.localEulerAngles = new Vector3(_k, 180, 0);
+                leftAngle = Mathf.MoveTowards(leftAngle, value, Time.deltaTime * speed);
+                leftHand.localEulerAngles = new Vector3(leftAngle, 180, 0);
                 yield return null;
             }
             else
             {
                 value = -90;
-                _k = Mathf.MoveTowards(_k, value, Time.deltaTime * speed);
-                leftHand.localEulerAngles = new Vector3(_k, 180, 0);
+                leftAngle = Mathf.MoveTowards(leftAngle, value, Time.deltaTime * speed);
+                leftHand.localEulerAngles = new Vector3(leftAngle, 180, 0);
                 yield return null;
                 currItemRight = -1;
             }
         }
         // Reaching 0 marks the left hand as raised for building, which CancelBuild uses to lower
         // it again.
-        if (_k==0)
+        if (leftAngle==0)
         {
             blockLeftHand = true;
         }
@@ -897,30 +897,30 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Works like RotateLeftHand but on _v and the right hand. It clears the swap flags when it
-    /// ends at 0 or was started with speed 301.
+    /// Works like RotateLeftHand but on rightAngle and the right hand. It clears the swap flags when
+    /// it ends at 0 or was started with speed 301.
     /// </summary>
     IEnumerator RotateRightHand(float value, float speed)
     {
-        while (_v != value)
+        while (rightAngle != value)
         {
             if (!dropHand)
             {
-                _v = Mathf.MoveTowards(_v, value, Time.deltaTime * speed);
-                rightHand.localEulerAngles = new Vector3(_v, 180, 0);
+                rightAngle = Mathf.MoveTowards(rightAngle, value, Time.deltaTime * speed);
+                rightHand.localEulerAngles = new Vector3(rightAngle, 180, 0);
                 yield return null;
             }
             else
             {
                 value = -90;
-                _v = Mathf.MoveTowards(_v, value, Time.deltaTime * speed);
-                rightHand.localEulerAngles = new Vector3(_v, 180, 0);
+                rightAngle = Mathf.MoveTowards(rightAngle, value, Time.deltaTime * speed);
+                rightHand.localEulerAngles = new Vector3(rightAngle, 180, 0);
                 yield return null;
                 currItemRight = -1;
             }
         }
 
-        if (_v == 0 || speed==301)
+        if (rightAngle == 0 || speed==301)
         {
             dropHand = false;
             selectRightItemProcess = false;

@@ -178,19 +178,19 @@ public class SharkController : MonoBehaviour {
         {
             if (canAttack)
             {
-                Collider[] players = Physics.OverlapSphere(this.transform.position, Random.Range(15f, 20f));
+                Collider[] colliders = Physics.OverlapSphere(this.transform.position, Random.Range(15f, 20f));
 
-                for (int i = 0; i < players.Length; i++)
+                for (int i = 0; i < colliders.Length; i++)
                 {
-                    if (players[i].GetComponent<BuildingController>())
+                    if (colliders[i].GetComponent<BuildingController>())
                     {
-                        if (players[i].GetComponent<BuildingController>().name == "Foundation")
+                        if (colliders[i].GetComponent<BuildingController>().name == "Foundation")
                         {
-                            target = players[i].gameObject.transform.position + (Vector3.down * 1.75f) - this.transform.forward * 2.8f;
+                            target = colliders[i].gameObject.transform.position + (Vector3.down * 1.75f) - this.transform.forward * 2.8f;
 
                             path = false;
 
-                            targetBase = players[i].GetComponent<BuildingController>();
+                            targetBase = colliders[i].GetComponent<BuildingController>();
                             break;
                         }
                     }
