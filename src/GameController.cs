@@ -56,7 +56,7 @@ public class GameController : MonoBehaviour {
 				int id = PlayerPrefs.GetInt ("b:" + i + "_id");
 				Vector3 position = new Vector3 (PlayerPrefs.GetFloat ("b:" + i + "_id:" + id + "_t.p.x"), PlayerPrefs.GetFloat ("b:" + i + "_id:" + id + "_t.p.y"), PlayerPrefs.GetFloat ("b:" + i + "_id:" + id + "_t.p.z"));
 				Quaternion rot = Quaternion.Euler (PlayerPrefs.GetFloat ("b:" + i + "_id:" + id + "_t.r.x"), PlayerPrefs.GetFloat ("b:" + i + "_id:" + id + "_t.r.y"), PlayerPrefs.GetFloat ("b:" + i + "_id:" + id + "_t.r.z"));
-				GameObject building = Instantiate (buildingsPrefabs[PlayerPrefs.GetInt("b:" + i + "_id")], position, rot);
+				GameObject building = Instantiate (buildingsPrefabs[id], position, rot);
 				building.GetComponent<BuildingController> ().id = i;
 				building.GetComponent<BuildingController>().OnBuild();
 				buildings.Add (building.GetComponent<BuildingController>());
